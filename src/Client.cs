@@ -749,7 +749,7 @@ namespace ObviNo.Connectors45.OroCommerce
                 {
                     // Only the customer number is copied from the customer. The salesperson gets a
                     // fixed value whenever the customer has an owner.
-                    retVal.SelteMexCustno = customer.SelteMexCustno;
+                    retVal.GISupplyCustno = customer.GISupplyCustno;
                     if (customer.Owner.HasValue)
                     {
                         var user = GetUser(customer.Owner);

@@ -8,7 +8,7 @@ namespace ObviNo.Connectors45.OroCommerce.Entities
     /// </summary>
     public class SearchCriteria
     {
-        private List<FrameworkSearchFilterGroup> _filterGroups = new List<FrameworkSearchFilterGroup>();
+        private List<OroCommerce.FrameworkSearchFilterGroup> _filterGroups = new List<OroCommerce.FrameworkSearchFilterGroup>();
 
         public SearchCriteria()
         {
@@ -25,14 +25,14 @@ namespace ObviNo.Connectors45.OroCommerce.Entities
         /// <summary>
         /// Each filter added goes into its own group.
         /// </summary>
-        public SearchCriteria(FrameworkFilter filter)
+        public SearchCriteria(OroCommerce.FrameworkFilter filter)
         {
             AddNewFilter(filter);
         }
 
-        public void AddNewFilter(FrameworkFilter filter)
+        public void AddNewFilter(OroCommerce.FrameworkFilter filter)
         {
-            _filterGroups.Add(new FrameworkSearchFilterGroup(filter));
+            _filterGroups.Add(new OroCommerce.FrameworkSearchFilterGroup(filter));
         }
 
         public int current_page { get; set; }
@@ -51,10 +51,10 @@ namespace ObviNo.Connectors45.OroCommerce.Entities
             List<string> st = new List<string>();
             for (int i = 0; i < _filterGroups.Count; i++)
             {
-                FrameworkSearchFilterGroup fsfGroup = _filterGroups[i];
+                OroCommerce.FrameworkSearchFilterGroup fsfGroup = _filterGroups[i];
                 for (int j = 0; j < fsfGroup.filters.Count; j++)
                 {
-                    FrameworkFilter ff = fsfGroup.filters[j];
+                    OroCommerce.FrameworkFilter ff = fsfGroup.filters[j];
                     st.Add(string.Format("searchCriteria[filter_groups][{0}][filters][{1}][field]={2}", i, j, ff.field));
                     st.Add(string.Format("searchCriteria[filter_groups][{0}][filters][{1}][condition_type]={2}", i, j, ff.condition_type));
                     st.Add(string.Format("searchCriteria[filter_groups][{0}][filters][{1}][value]={2}", i, j, ff.value));
