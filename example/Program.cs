@@ -3,7 +3,11 @@
 // ORO_PASSWORD.
 using System;
 using System.Drawing;
+using System.Linq;
 using Realisable.Connectors;
+using Realisable.Data.Transform;
+using Realisable.JobDefinition;
+using Realisable.Resources;
 using Realisable.Utils.DTO;
 
 namespace ObviNo.Connectors45.OroCommerce.Example
@@ -23,8 +27,11 @@ namespace ObviNo.Connectors45.OroCommerce.Example
                     case "push-meta":
                         PrintMeta(new PushMetaExtender());
                         return 0;
+                    case "read":
+                        Read(args.Length > 1 ? args[1] : null, args.Length > 2 ? args[2] : null);
+                        return 0;
                     default:
-                        Console.Error.WriteLine("usage: Example.exe pull-meta|push-meta");
+                        Console.Error.WriteLine("usage: Example.exe pull-meta|push-meta|read [ORDER_STATUS] [ORDER_ID]");
                         return 2;
                 }
             }
@@ -44,6 +51,44 @@ namespace ObviNo.Connectors45.OroCommerce.Example
                 UserId = Environment.GetEnvironmentVariable("ORO_USER"),
                 Password = Environment.GetEnvironmentVariable("ORO_PASSWORD")
             };
+        }
+
+        /// <summary>Reads sales orders as the host does, with the field ids of the reader's metadata.</summary>
+        private static void Read(string orderStatus, string orderId)
+        {
+            var meta = new PullMetaExtender();
+            meta.ConnectorSettings = Settings();
+            meta.ImportType = "SalesOrder";
+            SystemImport import = meta.PermittedImports.First(i => i.Id == "SalesOrder");
+            string[] orderFields = import.First(r => r.Id == "SalesOrder").Fields.Select(f => f.Id).ToArray();
+            string[] itemFields = import.First(r => r.Id == "SalesOrderItem").Fields.Select(f => f.Id).ToArray();
+
+            var definition = new TransformDefinition { TransformId = "read" };
+            definition.Options[GlobalResources.SYS_CONNECT_TRAN_TYPE_OPT] = "SalesOrder";
+            definition.Options["Option1"] = orderStatus;
+            definition.Options["Option2"] = orderId;
+
+            using (IReader reader = new PullDataInterop())
+            {
+                reader.Initialise(definition, false, Settings());
+                Console.WriteLine($"{reader.RecordCount} SalesOrder record(s)");
+                while (reader.MoveNext())
+                {
+                    PrintRecord("SalesOrder", orderFields, reader.GetValues(ref orderFields));
+                    reader.MoveChild("SalesOrderItem");
+                    while (reader.MoveNext())
+                    {
+                        PrintRecord("  SalesOrderItem", itemFields, reader.GetValues(ref itemFields));
+                    }
+                    reader.MoveParent();
+                }
+            }
+        }
+
+        private static void PrintRecord(string record, string[] fields, string[] values)
+        {
+            var set = fields.Select((f, i) => new { f, v = values[i] }).Where(p => !string.IsNullOrEmpty(p.v));
+            Console.WriteLine($"{record}: {string.Join(", ", set.Select(p => $"{p.f}={p.v}"))}");
         }
 
         private static void PrintMeta(ICustomMetaExtender extender)

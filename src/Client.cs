@@ -11,6 +11,7 @@ using System.IO;
 using ObviNo.Connectors45.OroCommerce.Entities;
 using ObviNo.Connectors45.OroCommerce.Entities.Customers;
 using ObviNo.Connectors45.OroCommerce.Entities.Customers.AttributeMetadata;
+using ObviNo.Connectors45.OroCommerce.Entities.Products;
 using ObviNo.Connectors45.OroCommerce.Entities.Sales;
 using ObviNo.Connectors45.OroCommerce.Entities.Sales.Address;
 using ObviNo.Connectors45.OroCommerce.Entities.Sales.Item;
@@ -169,6 +170,16 @@ namespace ObviNo.Connectors45.OroCommerce
             TraceWriter.Write("XmlDocumentProducts()");
 
             ObviNo.Connectors45.OroCommerce.IManXmlDocument xd = new IManXmlDocument();
+            XmlElement elementRecords = xd.NewRecordsElement("Product");
+            xd.AppendChild(elementRecords);
+
+            var properties = Helper.GetProperties<Product>();
+            foreach (var product in GetProducts())
+            {
+                XmlElement elementRecord = xd.NewRecordElement();
+                xd.AppendFieldValueChildren(elementRecord, product, properties);
+                elementRecords.AppendChild(elementRecord);
+            }
 
             return xd.OuterXml;
         }
@@ -778,6 +789,20 @@ namespace ObviNo.Connectors45.OroCommerce
             return retVal;
         }
 
+        private List<Product> GetProducts()
+        {
+            string url = GetUrl("products?page[number]=1&page[size]=10&sort=id");
+            JObject job = JObject.Parse(JsonGet(url));
+            List<Product> retVal = new List<Product>();
+            foreach (JToken jtoken in job["data"])
+            {
+                Product product = jtoken["attributes"].ToObject<Product>();
+                product.id = jtoken["id"].ToObject<int>();
+                retVal.Add(product);
+            }
+            return retVal;
+        }
+
         #region retrieve related records
         /// <summary>
         /// A missing id returns null without making a request. The log shows -1 in that case.
@@ -822,6 +847,7 @@ namespace ObviNo.Connectors45.OroCommerce
                 // Country and region come from the relationship ids, not from the attributes, and
                 // they overwrite any attribute values of the same name.
                 retVal = job["data"]["attributes"].ToObject<SalesOrderAddress>();
+                retVal.Id = job["data"]["id"].ToObject<string>();
                 //--------
                 if (!string.IsNullOrEmpty(job["data"]["relationships"]["country"]["data"].ToString()))
                 {
@@ -868,6 +894,7 @@ namespace ObviNo.Connectors45.OroCommerce
             foreach (JToken jtoken in job["data"])
             {
                 SalesOrderItem item = jtoken["attributes"].ToObject<SalesOrderItem>();
+                item.ID = jtoken["id"].ToObject<int>();
                 lines.Add(item);
             }
             return lines.ToArray();
@@ -986,7 +1013,9 @@ namespace ObviNo.Connectors45.OroCommerce
             var httpResponse = httpReq.GetResponse();
             var responseStream = httpResponse.GetResponseStream();
             var responseStreamReader = new StreamReader(responseStream, Encoding.UTF8);
-            return responseStreamReader.ReadToEnd();
+            string ret = responseStreamReader.ReadToEnd();
+            httpResponse.Close();
+            return ret;
         }
 
         private string JsonPatch(string url, string json)
@@ -1022,6 +1051,7 @@ namespace ObviNo.Connectors45.OroCommerce
             var responseStream = httpResponse.GetResponseStream();
             var responseStreamReader = new StreamReader(responseStream, Encoding.UTF8);
             string ret = responseStreamReader.ReadToEnd();
+            httpResponse.Close();
             TraceWriter.Write($"Response: {ret}");
             return ret;
         }

@@ -1,0 +1,109 @@
+using System.Linq;
+using System.Xml;
+using Realisable.Data.Transform;
+using Realisable.JobDefinition;
+using Realisable.Resources;
+using Xunit;
+
+namespace ObviNo.Connectors45.OroCommerce.Tests
+{
+    public class ReaderTests : StoreTestBase
+    {
+        private PullDataInterop Open(string orderStatus, string orderId)
+        {
+            var definition = new TransformDefinition { TransformId = "read" };
+            definition.Options[GlobalResources.SYS_CONNECT_TRAN_TYPE_OPT] = "SalesOrder";
+            definition.Options["Option1"] = orderStatus;
+            definition.Options["Option2"] = orderId;
+            var reader = new PullDataInterop();
+            reader.Initialise(definition, false, Connection);
+            return reader;
+        }
+
+        private static string[] Values(IReader reader, params string[] fields)
+        {
+            return reader.GetValues(ref fields);
+        }
+
+        [Fact]
+        public void ReadsTheOrdersOfAStatusWithTheirItemsAndRelatedRecords()
+        {
+            using (var reader = Open("Open", null))
+            {
+                Assert.Equal(1, reader.RecordCount);
+                Assert.True(reader.MoveNext());
+                Assert.Equal(
+                    new[] { "1", "open", "GI-1001", "Net 30", "TBD", "1", "Albany", "US-NY", "2", "Troy", "US" },
+                    Values(reader, "ID", "OrderStatus", "GISupplyCustno", "PaymentTerms", "Salesperson",
+                        "BillingAddressId", "BillingAddressCity", "BillingAddressRegion", "ShippingAddressId", "ShippingAddressCity", "ShippingAddressCountry"));
+
+                Assert.True(reader.MoveChild("SalesOrderItem"));
+                Assert.Equal(2, reader.RecordCount);
+                Assert.True(reader.MoveNext());
+                Assert.Equal(new[] { "1", "MSK-100" }, Values(reader, "ID", "ProductSku"));
+                Assert.True(reader.MoveNext());
+                Assert.Equal(new[] { "2", "GLV-200" }, Values(reader, "ID", "ProductSku"));
+                Assert.False(reader.MoveNext());
+                reader.MoveParent();
+
+                Assert.False(reader.MoveNext());
+            }
+        }
+
+        [Fact]
+        public void AnOrderIdTakesPriorityOverTheStatus()
+        {
+            using (var reader = Open("open", "3"))
+            {
+                Assert.Equal(1, reader.RecordCount);
+                reader.MoveNext();
+                Assert.Equal(new[] { "3", "processing", "GI-1002", null }, Values(reader, "ID", "OrderStatus", "GISupplyCustno", "NoSuchField"));
+            }
+        }
+
+        [Fact]
+        public void WithoutOptionsOpenOrdersAreRead()
+        {
+            using (var reader = Open(null, null))
+            {
+                Assert.Equal(1, reader.RecordCount);
+                reader.MoveNext();
+                Assert.Equal(new[] { "1", "open" }, Values(reader, "ID", "OrderStatus"));
+            }
+        }
+
+        [Fact]
+        public void AnOrderWithoutCustomerOrShippingAddressLeavesThemOut()
+        {
+            using (var reader = Open(null, "4"))
+            {
+                reader.MoveNext();
+                Assert.Equal(new[] { "", "", null, "Albany" }, Values(reader, "GISupplyCustno", "PaymentTerms", "ShippingAddressCity", "BillingAddressCity"));
+            }
+        }
+
+        [Fact]
+        public void AChildNameWithNoRecordsCountsNone()
+        {
+            using (var reader = Open("open", null))
+            {
+                reader.MoveNext();
+                Assert.False(reader.MoveChild("SalesOrderPayment"));
+                Assert.Equal(0, reader.RecordCount);
+                reader.MoveParent();
+                Assert.Equal(new[] { "1" }, Values(reader, "ID"));
+            }
+        }
+
+        [Fact]
+        public void XmlDocumentProductsListsTheStoresProducts()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(new Client(Connection).XmlDocumentProducts());
+
+            var records = doc.SelectNodes("/Records[@name='Product']/Record").Cast<XmlElement>().ToList();
+            Assert.Equal(new[] { "1", "2", "3" }, records.Select(r => r.SelectSingleNode("Field[@name='id']/@value").Value));
+            Assert.Equal("GLV-200", records[1].SelectSingleNode("Field[@name='sku']/@value").Value);
+        }
+    }
+}
