@@ -4,6 +4,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Xml;
 using Realisable.Connectors;
 using Realisable.Data.Transform;
 using Realisable.JobDefinition;
@@ -30,8 +31,11 @@ namespace ObviNo.Connectors45.OroCommerce.Example
                     case "read":
                         Read(args.Length > 1 ? args[1] : null, args.Length > 2 ? args[2] : null);
                         return 0;
+                    case "write" when args.Length > 1:
+                        Write(args[1], args.Length > 2 ? args[2] : "DISCARD");
+                        return 0;
                     default:
-                        Console.Error.WriteLine("usage: Example.exe pull-meta|push-meta|read [ORDER_STATUS] [ORDER_ID]");
+                        Console.Error.WriteLine("usage: Example.exe pull-meta|push-meta|read [ORDER_STATUS] [ORDER_ID]|write FILE [CANCEL|DISCARD|CREATE]");
                         return 2;
                 }
             }
@@ -82,6 +86,33 @@ namespace ObviNo.Connectors45.OroCommerce.Example
                     }
                     reader.MoveParent();
                 }
+            }
+        }
+
+        /// <summary>Pushes the SalesOrder records of FILE (Records/Record/Field) through the writer.</summary>
+        private static void Write(string file, string errorAction)
+        {
+            var definition = new TransformDefinition { TransformId = "write" };
+            definition.Options[GlobalResources.SYS_CONNECT_TRAN_TYPE_OPT] = "Order";
+            var document = new XmlDocument();
+            document.Load(file);
+            var action = (eTransformErrorAction)Enum.Parse(typeof(eTransformErrorAction), errorAction, true);
+
+            ITransformProcess writer = new PushDataInterop();
+            writer.Initialise(definition, new TransactionIterator(document), false, action, eERPUpdateOperation.UPDATE, Settings(), new ConsoleAuditController());
+            writer.Process();
+        }
+
+        private class ConsoleAuditController : ITransformAuditController
+        {
+            public void OnProcess(string transformId, Transaction transaction) => Print("process", transaction);
+            public void OnUpdate(string transformId, Transaction transaction) => Print("update", transaction);
+            public void OnInsert(string transformId, Transaction transaction) => Print("insert", transaction);
+            public void OnError(string transformId, Transaction transaction, string message) => Print("error", transaction, message);
+
+            private static void Print(string what, Transaction transaction, string message = "")
+            {
+                Console.WriteLine($"{what} {transaction.TransactionId} Id=[{transaction.GetValue("Id")}] OrderStatus=[{transaction.GetValue("OrderStatus")}] {message}".TrimEnd());
             }
         }
 
