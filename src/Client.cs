@@ -115,12 +115,17 @@ namespace ObviNo.Connectors45.OroCommerce
             // This sets TLS 1.2 for the whole process through ServicePointManager, not just for
             // this client, and it affects every HttpWebRequest made afterwards.
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+            _client = new RestClient(url);
+            _username = username;
+            _password = password;
+            Login();
         }
 
         private void Login()
         {
             var request = new RestRequest(@"/rest/V1/integration/admin/token", Method.POST);
             request.AddHeader(CONTENT_TYPE_HEADER, CONTENT_TYPE);
+            request.AddParameter(CONTENT_TYPE, BuildLoginToken(), ParameterType.RequestBody);
 
             IRestResponse response = _client.Execute(request);
 
@@ -494,7 +499,7 @@ namespace ObviNo.Connectors45.OroCommerce
                         if (!string.IsNullOrEmpty(val))
                         {
                             JsonValue jv = (JsonValue)jsonProperties[field];
-                            keyValuePairs.Add(WriteJsonString(field, val, jv.Type));
+                            keyValuePairs.Add(WriteJsonString(jv.Value, val, jv.Type));
                         }
                     }
                 }
@@ -515,7 +520,7 @@ namespace ObviNo.Connectors45.OroCommerce
         /// <returns></returns>
         private static string WriteJsonString(string field, string value, Type type)
         {
-            if (type == typeof(Boolean))
+            if ((Nullable.GetUnderlyingType(type) ?? type) == typeof(Boolean))
             {   // bool needs to change from 'True' to 'true' otherwise it will be formatttted like a string
                 bool b;
                 if (Boolean.TryParse(value, out b))
@@ -588,7 +593,8 @@ namespace ObviNo.Connectors45.OroCommerce
 
         public Customer CreateCustomer(string json)
         {
-            return new Customer();
+            ClientResponse<Customer> cresp = PostData<Customer>(@"/customers", json);
+            return DeserializeJsonResponse<Customer>(cresp.Content);
         }
 
         public void UpdateCustomer(Customer customer)

@@ -1,30 +1,12 @@
 using System.Linq;
 using System.Xml;
 using Realisable.Data.Transform;
-using Realisable.JobDefinition;
-using Realisable.Resources;
 using Xunit;
 
 namespace ObviNo.Connectors45.OroCommerce.Tests
 {
     public class ReaderTests : StoreTestBase
     {
-        private PullDataInterop Open(string orderStatus, string orderId)
-        {
-            var definition = new TransformDefinition { TransformId = "read" };
-            definition.Options[GlobalResources.SYS_CONNECT_TRAN_TYPE_OPT] = "SalesOrder";
-            definition.Options["Option1"] = orderStatus;
-            definition.Options["Option2"] = orderId;
-            var reader = new PullDataInterop();
-            reader.Initialise(definition, false, Connection);
-            return reader;
-        }
-
-        private static string[] Values(IReader reader, params string[] fields)
-        {
-            return reader.GetValues(ref fields);
-        }
-
         [Fact]
         public void ReadsTheOrdersOfAStatusWithTheirItemsAndRelatedRecords()
         {

@@ -3,6 +3,9 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using OroStore;
+using Realisable.Data.Transform;
+using Realisable.JobDefinition;
+using Realisable.Resources;
 using Realisable.Utils.DTO;
 using Xunit;
 
@@ -30,6 +33,23 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
         }
 
         protected SystemConnectorDTO Connection { get; }
+
+        /// <summary>Initialises the reader as the host does, with Option1 and Option2.</summary>
+        protected PullDataInterop Open(string orderStatus, string orderId)
+        {
+            var definition = new TransformDefinition { TransformId = "read" };
+            definition.Options[GlobalResources.SYS_CONNECT_TRAN_TYPE_OPT] = "SalesOrder";
+            definition.Options["Option1"] = orderStatus;
+            definition.Options["Option2"] = orderId;
+            var reader = new PullDataInterop();
+            reader.Initialise(definition, false, Connection);
+            return reader;
+        }
+
+        protected static string[] Values(IReader reader, params string[] fields)
+        {
+            return reader.GetValues(ref fields);
+        }
 
         public void Dispose()
         {

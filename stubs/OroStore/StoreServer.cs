@@ -2,13 +2,17 @@
 // each start. Every answer is computed from that data, and changes are kept in memory.
 // - Relay: GET|PATCH /index.php?url=<encoded address>; the part after /admin/api/ is a JSON:API path.
 //   It answers 200 with a compact {"data":...} or {"errors":[...]} document.
+// - REST at the connection string's address: the sign-in token, the customers search, a customer by id,
+//   the customer attribute metadata, POST /customers, PUT /customers/{id} and PUT /orders/{id}.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using Newtonsoft.Json;
@@ -67,7 +71,7 @@ namespace OroStore
             {
                 answer = request.Url.AbsolutePath == "/index.php"
                     ? Relay(request.HttpMethod, HttpUtility.ParseQueryString(request.Url.Query)["url"], body)
-                    : Error("404", "Not Found", $"No route for {request.HttpMethod} {request.Url.AbsolutePath}.", out status);
+                    : Rest(request.HttpMethod, request.Url, body, out status);
             }
             catch (Exception ex)
             {
@@ -164,6 +168,106 @@ namespace OroStore
                 ["attributes"] = record["attributes"] ?? new JObject(),
                 ["relationships"] = record["relationships"] ?? new JObject()
             };
+        }
+        #endregion
+
+        #region REST
+        private JToken Rest(string method, Uri url, string body, out int status)
+        {
+            status = 200;
+            string route = $"{method} {url.AbsolutePath}";
+            string[] path = url.AbsolutePath.Trim('/').Split('/');
+            if (route == "POST /rest/V1/integration/admin/token")
+            {
+                JObject login = JObject.Parse(body);
+                JToken user = _data["integrationUser"];
+                if ((string)login["username"] == (string)user["username"] && (string)login["password"] == (string)user["password"])
+                {
+                    return Guid.NewGuid().ToString("N");
+                }
+                return Error("401", "Unauthorized", "The account sign-in was incorrect.", out status);
+            }
+            if (route == "GET /rest/V1/customers/search")
+            {
+                var items = Search(Records("customers").Cast<JObject>().Select(RestForm), HttpUtility.ParseQueryString(url.Query)).ToList();
+                return new JObject { ["items"] = new JArray(items), ["total_count"] = items.Count };
+            }
+            if (route == "GET /rest/V1/attributeMetadata/customer")
+            {
+                return _data["customerAttributeMetadata"];
+            }
+            if (route == "POST /customers")
+            {
+                JObject attributes = Unwrap(body);
+                attributes.Remove("id");
+                var record = new JObject { ["id"] = (Records("customers").Max(r => (int)r["id"]) + 1).ToString(), ["attributes"] = attributes };
+                Records("customers").Add(record);
+                return RestForm(record);
+            }
+            bool byId = (method == "GET" && path.Length == 4 && route.StartsWith("GET /rest/V1/customers/"))
+                || (method == "PUT" && path.Length == 2 && (path[0] == "customers" || path[0] == "orders"));
+            JObject found = byId ? Find(path[path.Length - 2], path[path.Length - 1]) : null;
+            if (found == null)
+            {
+                return Error("404", "Not Found", $"No record for {route}.", out status);
+            }
+            if (method == "PUT")
+            {
+                JObject changes = Unwrap(body);
+                changes.Remove("id");
+                Merge(found, "attributes", changes);
+            }
+            return RestForm(found);
+        }
+
+        /// <summary>
+        /// searchCriteria[filter_groups][g][filters][f][field|condition_type|value]: every group must
+        /// hold a filter that the item meets.
+        /// </summary>
+        private static IEnumerable<JObject> Search(IEnumerable<JObject> items, NameValueCollection query)
+        {
+            var pattern = new Regex(@"^searchCriteria\[filter_groups\]\[(\d+)\]\[filters\]\[(\d+)\]\[(\w+)\]$");
+            var groups = query.AllKeys.Select(k => pattern.Match(k)).Where(m => m.Success)
+                .GroupBy(m => m.Groups[1].Value)
+                .Select(g => g.GroupBy(m => m.Groups[2].Value)
+                    .Select(f => f.ToDictionary(m => m.Groups[3].Value, m => query[m.Value])).ToList())
+                .ToList();
+            return items.Where(item => groups.All(filters => filters.Any(f => Meets(item, f["field"], f["condition_type"], f["value"]))));
+        }
+
+        private static bool Meets(JObject item, string field, string condition, string value)
+        {
+            string actual = (string)item[field];
+            if (actual == null) return false;
+            int order = decimal.TryParse(actual, NumberStyles.Any, CultureInfo.InvariantCulture, out decimal a)
+                && decimal.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out decimal b)
+                ? a.CompareTo(b)
+                : string.Compare(actual, value, StringComparison.OrdinalIgnoreCase);
+            switch (condition ?? "eq")
+            {
+                case "eq": return order == 0;
+                case "neq": return order != 0;
+                case "gt": return order > 0;
+                case "gteq": return order >= 0;
+                case "lt": return order < 0;
+                case "lteq": return order <= 0;
+                default: throw new ArgumentException($"Unknown condition_type '{condition}'.");
+            }
+        }
+
+        /// <summary>A record as REST shows it: its attributes, with its id as a number.</summary>
+        private static JObject RestForm(JObject record)
+        {
+            var item = new JObject { ["id"] = (int)record["id"] };
+            item.Merge(record["attributes"]);
+            return item;
+        }
+
+        /// <summary>A body as JsonWrap shapes it, { "wrapper": { ... } }, gives the inner object.</summary>
+        private static JObject Unwrap(string body)
+        {
+            JObject json = JObject.Parse(body);
+            return json.Count == 1 && json.First is JProperty wrapper && wrapper.Value is JObject inner ? inner : json;
         }
         #endregion
 
