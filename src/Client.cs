@@ -377,6 +377,7 @@ namespace ObviNo.Connectors45.OroCommerce
             var request = new RestRequest(endpoint);
             request.Method = Method.PUT;
             request.AddHeader(CONTENT_TYPE_HEADER, CONTENT_TYPE);
+            request.AddHeader(AUTH_HEADER, AUTH_PREFIX + _sessionId);
             request.AddParameter(CONTENT_TYPE, json, ParameterType.RequestBody);
 
             IRestResponse<T> restResponse = _client.Execute<T>(request);

@@ -78,6 +78,15 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
         }
 
         [Fact]
+        public void GetAllOrdersReadsEveryOrderNotUnderReview()
+        {
+            var orders = new Client(Connection).GetAllOrders();
+
+            Assert.Equal(new int?[] { 1, 3, 4 }, orders.Select(o => o.ID));
+            Assert.Equal(new[] { "open", "processing", "shipped" }, orders.Select(o => o.OrderStatus));
+        }
+
+        [Fact]
         public void XmlDocumentProductsListsTheStoresProducts()
         {
             var doc = new XmlDocument();

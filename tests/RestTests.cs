@@ -30,7 +30,7 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
         }
 
         [Fact]
-        public void ACreatedCustomerCanBeFoundById()
+        public void ACreatedCustomerCanBeFoundAndUpdated()
         {
             var client = new Client(Connection);
 
@@ -40,6 +40,10 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
             Customer found = client.GetCustomerById(created.ID);
             Assert.Equal("Hillside Dental", found.Name);
             Assert.Equal("GI-2001", found.GISupplyCustno);
+
+            found.Name = "Hillside Dental Group";
+            client.UpdateCustomer(found);
+            Assert.Equal("Hillside Dental Group", client.GetCustomerById(created.ID).Name);
         }
 
         [Fact]

@@ -2,8 +2,9 @@
 // each start. Every answer is computed from that data, and changes are kept in memory.
 // - Relay: GET|PATCH /index.php?url=<encoded address>; the part after /admin/api/ is a JSON:API path.
 //   It answers 200 with a compact {"data":...} or {"errors":[...]} document.
-// - REST at the connection string's address: the sign-in token, the customers search, a customer by id,
-//   the customer attribute metadata, POST /customers, PUT /customers/{id} and PUT /orders/{id}.
+// - REST at the connection string's address: the sign-in token, then, for a bearer of a token, the
+//   customers search, a customer by id, the customer attribute metadata, POST /customers,
+//   PUT /customers/{id} and PUT /orders/{id}.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -25,6 +26,7 @@ namespace OroStore
         private const string API_PATH = "/admin/api/";
         private readonly HttpListener _listener = new HttpListener();
         private readonly JObject _data;
+        private readonly HashSet<string> _tokens = new HashSet<string>();
 
         public StoreServer(string dataPath)
         {
@@ -71,7 +73,7 @@ namespace OroStore
             {
                 answer = request.Url.AbsolutePath == "/index.php"
                     ? Relay(request.HttpMethod, HttpUtility.ParseQueryString(request.Url.Query)["url"], body)
-                    : Rest(request.HttpMethod, request.Url, body, out status);
+                    : Rest(request.HttpMethod, request.Url, request.Headers["Authorization"], body, out status);
             }
             catch (Exception ex)
             {
@@ -172,7 +174,7 @@ namespace OroStore
         #endregion
 
         #region REST
-        private JToken Rest(string method, Uri url, string body, out int status)
+        private JToken Rest(string method, Uri url, string authorization, string body, out int status)
         {
             status = 200;
             string route = $"{method} {url.AbsolutePath}";
@@ -183,9 +185,15 @@ namespace OroStore
                 JToken user = _data["integrationUser"];
                 if ((string)login["username"] == (string)user["username"] && (string)login["password"] == (string)user["password"])
                 {
-                    return Guid.NewGuid().ToString("N");
+                    string token = Guid.NewGuid().ToString("N");
+                    _tokens.Add(token);
+                    return token;
                 }
                 return Error("401", "Unauthorized", "The account sign-in was incorrect.", out status);
+            }
+            if (authorization == null || !authorization.StartsWith("Bearer ") || !_tokens.Contains(authorization.Substring(7)))
+            {
+                return Error("401", "Unauthorized", "The consumer isn't authorized to access this resource.", out status);
             }
             if (route == "GET /rest/V1/customers/search")
             {
