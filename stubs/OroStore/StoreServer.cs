@@ -304,7 +304,7 @@ namespace OroStore
 
         private static JObject Error(string status, string title, string detail)
         {
-            return new JObject { ["errors"] = new JArray(new JObject { ["status"] = status, ["title"] = title, ["detail"] = detail }) };
+            return new JObject { ["errors"] = new JArray(Error(status, title, detail, out _)) };
         }
 
         private static JObject Error(string status, string title, string detail, out int httpStatus)
