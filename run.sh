@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the example (the host's part) with the settings it needs: ./run.sh COMMAND [ARGS]
-# Build first with `dotnet build` (or `dotnet test`) at the root. The store stand-in is started when
+# Build first with `dotnet build` at the root. The store stand-in is started when
 # it isn't answering, and is left running; stop it with `pkill -f OroStore.exe`.
 set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
