@@ -533,8 +533,8 @@ namespace ObviNo.Connectors45.OroCommerce
                     throw new ArgumentOutOfRangeException($"Value in field '{field}' cannot be converted to a boolean value.");
                 }
             }
-            // else it's a [string|integer]
-            return $"\"{field}\":\"{value}\"";
+            // else it's a [string|integer], written as an escaped JSON string
+            return $"\"{field}\":{JsonConvert.ToString(value)}";
         }
 
         public static string JsonWrap(IList<string> keyValuePairs, string wrapper = "")
@@ -1004,7 +1004,7 @@ namespace ObviNo.Connectors45.OroCommerce
 
         private string BuildLoginToken()
         {
-            return "{ \"username\": \"" + _username + "\", \"password\": \"" + _password + "\" }";
+            return "{ \"username\": " + JsonConvert.ToString(_username) + ", \"password\": " + JsonConvert.ToString(_password) + " }";
         }
 
         #region Patch/Get/Post

@@ -52,16 +52,18 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
             var client = new Client(Connection);
             Transaction transaction = CustomerTransaction(
                 "<Field name=\"GISupplyCustno\" value=\"GI-9\" /><Field name=\"creditHold\" value=\"True\" />"
+                + "<Field name=\"company_npi\" value=\"NPI &quot;7\\\" />"
                 + "<Field name=\"email\" value=\"\" /><Field name=\"store_id\" value=\"2\" />");
 
-            var pairs = Client.GetKeyValuePairs<Customer>(transaction, new[] { "GISupplyCustno", "creditHold", "email", "store_id", "Name" });
-            Assert.Equal(new[] { "\"gi_supply_account_id\":\"GI-9\"", "\"creditHold\":true" }, pairs);
+            var pairs = Client.GetKeyValuePairs<Customer>(transaction, new[] { "GISupplyCustno", "creditHold", "company_npi", "email", "store_id", "Name" });
+            Assert.Equal(new[] { "\"gi_supply_account_id\":\"GI-9\"", "\"creditHold\":true", "\"company_npi\":\"NPI \\\"7\\\\\"" }, pairs);
 
             client.UpdateCustomer(1, Client.JsonWrap(pairs, "customer"));
 
             Customer found = client.GetCustomerById(1);
             Assert.Equal("GI-9", found.GISupplyCustno);
             Assert.True(found.creditHold);
+            Assert.Equal("NPI \"7\\", found.company_npi);
             Assert.Equal("Northside Clinic", found.Name);
         }
 
