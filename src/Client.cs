@@ -891,19 +891,24 @@ namespace ObviNo.Connectors45.OroCommerce
         private SalesOrderItem[] GetSalesOrderItems(int salesOrderId)
         {
             TraceWriter.Write($"AddSalesOrderItems(): Sales Order ID [{salesOrderId}]");
-            // Line items are fetched in one page of size 10 sorted by id, so an order contributes
-            // at most ten lines.
-            string url = GetUrl($"orderlineitems?filter[order]={salesOrderId}&page[number]=1&page[size]=10&sort=id");
-            string ret = JsonGet(url);
-
-            JObject job = JObject.Parse(ret);
+            // Line items are fetched in pages of size 10 sorted by id, until a page comes back
+            // short of full.
             List<SalesOrderItem> lines = new List<SalesOrderItem>();
-            foreach (JToken jtoken in job["data"])
+            int page = 0;
+            do
             {
-                SalesOrderItem item = jtoken["attributes"].ToObject<SalesOrderItem>();
-                item.ID = jtoken["id"].ToObject<int>();
-                lines.Add(item);
-            }
+                page++;
+                string url = GetUrl($"orderlineitems?filter[order]={salesOrderId}&page[number]={page}&page[size]=10&sort=id");
+                string ret = JsonGet(url);
+
+                JObject job = JObject.Parse(ret);
+                foreach (JToken jtoken in job["data"])
+                {
+                    SalesOrderItem item = jtoken["attributes"].ToObject<SalesOrderItem>();
+                    item.ID = jtoken["id"].ToObject<int>();
+                    lines.Add(item);
+                }
+            } while (lines.Count == page * 10);
             return lines.ToArray();
         }
         #endregion

@@ -65,6 +65,17 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
         }
 
         [Fact]
+        public void AnOrderWithMoreThanTenItemsReadsThemAll()
+        {
+            using (var reader = Open(null, "4"))
+            {
+                reader.MoveNext();
+                Assert.True(reader.MoveChild("SalesOrderItem"));
+                Assert.Equal(11, reader.RecordCount);
+            }
+        }
+
+        [Fact]
         public void AChildNameWithNoRecordsCountsNone()
         {
             using (var reader = Open("open", null))
