@@ -34,11 +34,11 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
         public void SearchCriteriaWritesEachFilterAsQueryPairs()
         {
             var criteria = new SearchCriteria(new FrameworkFilter { field = "store_id", condition_type = "gteq", value = "0" });
-            criteria.AddNewFilter(new FrameworkFilter { field = "email", condition_type = "eq", value = "a@b.c" });
+            criteria.AddNewFilter(new FrameworkFilter { field = "name", condition_type = "eq", value = "A&B Dental=#1 100%" });
 
             Assert.Equal(
                 "searchCriteria[filter_groups][0][filters][0][field]=store_id&searchCriteria[filter_groups][0][filters][0][condition_type]=gteq&searchCriteria[filter_groups][0][filters][0][value]=0"
-                + "&searchCriteria[filter_groups][1][filters][0][field]=email&searchCriteria[filter_groups][1][filters][0][condition_type]=eq&searchCriteria[filter_groups][1][filters][0][value]=a@b.c",
+                + "&searchCriteria[filter_groups][1][filters][0][field]=name&searchCriteria[filter_groups][1][filters][0][condition_type]=eq&searchCriteria[filter_groups][1][filters][0][value]=A%26B+Dental%3d%231+100%25",
                 criteria.ToString());
         }
 

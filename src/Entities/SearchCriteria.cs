@@ -41,7 +41,7 @@ namespace ObviNo.Connectors45.OroCommerce.Entities
 
         /// <summary>
         /// Example: one filter gives three pairs joined by "&amp;", starting with
-        /// searchCriteria[filter_groups][0][filters][0][field]=name. Values are not URL encoded,
+        /// searchCriteria[filter_groups][0][filters][0][field]=name. Values are URL encoded,
         /// and paging and sort settings are left out.
         /// </summary>
         public override string ToString()
@@ -57,7 +57,7 @@ namespace ObviNo.Connectors45.OroCommerce.Entities
                     OroCommerce.FrameworkFilter ff = fsfGroup.filters[j];
                     st.Add(string.Format("searchCriteria[filter_groups][{0}][filters][{1}][field]={2}", i, j, ff.field));
                     st.Add(string.Format("searchCriteria[filter_groups][{0}][filters][{1}][condition_type]={2}", i, j, ff.condition_type));
-                    st.Add(string.Format("searchCriteria[filter_groups][{0}][filters][{1}][value]={2}", i, j, ff.value));
+                    st.Add(string.Format("searchCriteria[filter_groups][{0}][filters][{1}][value]={2}", i, j, System.Web.HttpUtility.UrlEncode(ff.value)));
                 }
             }
 
