@@ -42,14 +42,14 @@ namespace ObviNo.Connectors45.OroCommerce
             set
             {
                 // Metadata is reloaded only for a new SystemId, so changing other settings on the
-                // same system keeps the cached document.
+                // same system keeps the cached document. The settings are kept only once the
+                // document has loaded, so a failed load is tried again for the same system.
                 if (_connectorSettings == null || (_connectorSettings.SystemId != value.SystemId))
                 {
-                    _connectorSettings = value;
                     // reset the updateFlag for the new connection
                     _updateFlag = new Dictionary<string, bool>();
 
-                    OpenConnection(_connectorSettings);
+                    OpenConnection(value);
 
                     // The connection is opened only for the time it takes to fetch this XML.
                     string xml = _client.XmlDocumentSource();
@@ -60,6 +60,7 @@ namespace ObviNo.Connectors45.OroCommerce
                     doc.LoadXml(xml);
 
                     _metaDocument = PullConnectorMetaGatherer.RetrieveMetaDocument(doc);
+                    _connectorSettings = value;
                 }
             }
         }

@@ -35,6 +35,8 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
         {
             var extender = new PullMetaExtender();
             Assert.Throws<InvalidOperationException>(() => extender.PermittedImports);
+            Assert.Throws<UriFormatException>(() => extender.ConnectorSettings = new SystemConnectorDTO { SystemId = "1", ConnectionString = "127.0.0.1:1" });
+            Assert.Throws<InvalidOperationException>(() => extender.PermittedImports);
 
             extender.ConnectorSettings = new SystemConnectorDTO { SystemId = "1", ConnectionString = "http://127.0.0.1:1/" };
             extender.ImportType = "SalesOrder";
