@@ -77,7 +77,9 @@ namespace ObviNo.Connectors45.OroCommerce
         {
             get
             {
-                return "http://proxy.example/index.php?url=";
+                // The relay is reached with the same protocol as the store, so the ORO_SSL setting
+                // covers the whole way.
+                return string.Format("{0}://proxy.example/index.php?url=", _urlProtocol);
             }
         }
 

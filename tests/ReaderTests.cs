@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Net;
 using System.Xml;
 using Realisable.Data.Transform;
 using Xunit;
@@ -85,6 +87,21 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
                 Assert.Equal(0, reader.RecordCount);
                 reader.MoveParent();
                 Assert.Equal(new[] { "1" }, Values(reader, "ID"));
+            }
+        }
+
+        [Fact]
+        public void WithTheSslSettingOnTheRelayIsNotReadOverPlainHttp()
+        {
+            Environment.SetEnvironmentVariable("ORO_SSL", "true");
+            try
+            {
+                // The store stand-in speaks plain HTTP only, so it cannot answer a relay reached over TLS.
+                Assert.Throws<WebException>(() => new Client(Connection).GetAllOrders());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ORO_SSL", null);
             }
         }
 
