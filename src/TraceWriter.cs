@@ -35,8 +35,8 @@ namespace ObviNo.Connectors45.OroCommerce
         private static bool _trace;
         private static bool _initialized;
         /// <summary>
-        /// The config setting is read only once per process and cached; the getter returns true
-        /// whatever _trace holds.
+        /// The config setting is read only once per process and cached; tracing is off unless it
+        /// converts to true.
         /// </summary>
         private static bool Trace
         {
@@ -48,7 +48,7 @@ namespace ObviNo.Connectors45.OroCommerce
                         _trace = Converter.ConvertTo<bool>(ConfigurationUtil.ConfigurationSetting(TRACE_FLAG));
                     _initialized = true;
                 }
-                return true;
+                return _trace;
             }
         }
         #endregion
@@ -66,7 +66,7 @@ namespace ObviNo.Connectors45.OroCommerce
         }
         public static void WriteError(string message, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {
-            Write(string.Format("ERROR - {0}", message));
+            Write(string.Format("ERROR - {0}", message), memberName, sourceFilePath, sourceLineNumber);
         }
         public static void Write(string message, [CallerMemberName] string memberName = "", [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {
