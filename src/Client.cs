@@ -425,6 +425,10 @@ namespace ObviNo.Connectors45.OroCommerce
                     magentoResponse.Content = restResponse.Content;
                 }
             }
+            if (restResponse.StatusCode != HttpStatusCode.OK)
+            {
+                magentoResponse.ResponseError = new ClientError() { Status = ((int)restResponse.StatusCode).ToString(), Detail = restResponse.Content };
+            }
             if (restResponse.StatusCode == HttpStatusCode.OK)
             {
                 try

@@ -68,6 +68,12 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
         }
 
         [Fact]
+        public void AnUpdateTheStoreRefusesThrows()
+        {
+            Assert.Throws<Exception>(() => new Client(Connection).UpdateCustomer(99, "{ \"customer\": { \"name\": \"Nobody\" } }"));
+        }
+
+        [Fact]
         public void AValueThatIsNotABoolForABoolFieldIsRefused()
         {
             Transaction transaction = CustomerTransaction("<Field name=\"creditHold\" value=\"maybe\" />");
