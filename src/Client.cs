@@ -725,7 +725,8 @@ namespace ObviNo.Connectors45.OroCommerce
 
             JObject job = JObject.Parse(ret);
             JToken jtoken = job["data"];
-            SalesOrder order = ParseJsonOrder(jtoken);
+            // An order the store lacks comes back as an errors document, with no data.
+            SalesOrder order = jtoken == null ? null : ParseJsonOrder(jtoken);
 
             return order;
         }

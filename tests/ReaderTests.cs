@@ -43,6 +43,10 @@ namespace ObviNo.Connectors45.OroCommerce.Tests
                 reader.MoveNext();
                 Assert.Equal(new[] { "3", "processing", "GI-1002", null }, Values(reader, "ID", "OrderStatus", "GISupplyCustno", "NoSuchField"));
             }
+            using (var reader = Open("open", "99"))
+            {
+                Assert.Equal(0, reader.RecordCount);
+            }
         }
 
         [Fact]
