@@ -425,10 +425,6 @@ namespace ObviNo.Connectors45.OroCommerce
                     magentoResponse.Content = restResponse.Content;
                 }
             }
-            if (restResponse.StatusCode != HttpStatusCode.OK)
-            {
-                magentoResponse.ResponseError = new ClientError() { Status = ((int)restResponse.StatusCode).ToString(), Detail = restResponse.Content };
-            }
             if (restResponse.StatusCode == HttpStatusCode.OK)
             {
                 try
@@ -440,6 +436,10 @@ namespace ObviNo.Connectors45.OroCommerce
                     TraceWriter.WriteException(jse);
                     throw;
                 }
+            }
+            else
+            {
+                magentoResponse.ResponseError = new ClientError() { Status = ((int)restResponse.StatusCode).ToString(), Detail = restResponse.Content };
             }
             if (magentoResponse.ResponseError != null)
             {   // There was an error with the request.
