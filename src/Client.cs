@@ -253,8 +253,7 @@ namespace ObviNo.Connectors45.OroCommerce
                 }
             }
 
-            var ret = xd.OuterXml;
-            return ret;
+            return xd.OuterXml;
         }
 
         public string XmlDocumentSource()
@@ -311,15 +310,15 @@ namespace ObviNo.Connectors45.OroCommerce
             {
                 // Only properties with exactly one JsonProperty attribute are mapped. Each key is
                 // the CLR property name, and each value holds the JSON name and the property type.
-                JsonPropertyAttribute[] attrs = (JsonPropertyAttribute[])prop.GetCustomAttributes(typeof(JsonPropertyAttribute), false).Cast<JsonPropertyAttribute>();
+                IEnumerable<JsonPropertyAttribute> attrs = prop.GetCustomAttributes(typeof(JsonPropertyAttribute), false).Cast<JsonPropertyAttribute>();
                 if (attrs.Count() == 1)
                 {
-                    JsonValue pwrv = new JsonValue()
+                    JsonValue jsonValue = new JsonValue()
                     {
                         Value = attrs.Single().PropertyName,
                         Type = prop.PropertyType
                     };
-                    retVal.Add(prop.Name, pwrv);
+                    retVal.Add(prop.Name, jsonValue);
                 }
             }
             return retVal;
@@ -349,8 +348,7 @@ namespace ObviNo.Connectors45.OroCommerce
             request.AddHeader(AUTH_HEADER, AUTH_PREFIX + _sessionId);
 
             var restResponse = RestGet<T>(request);
-            ClientResponse<T> magentoResponse = HandleRestResponse<T>(restResponse);
-            return magentoResponse;
+            return HandleRestResponse<T>(restResponse);
         }
 
         private ClientResponse<T> PostData<T>(string endpoint, string json) where T : new()
@@ -361,8 +359,7 @@ namespace ObviNo.Connectors45.OroCommerce
             request.AddParameter(CONTENT_TYPE, json, ParameterType.RequestBody);
 
             var restResponse = RestPost<T>(request);
-            ClientResponse<T> magentoResponse = HandleRestResponse<T>(restResponse);
-            return magentoResponse;
+            return HandleRestResponse<T>(restResponse);
         }
 
         /// <summary>
@@ -383,30 +380,26 @@ namespace ObviNo.Connectors45.OroCommerce
             request.AddParameter(CONTENT_TYPE, json, ParameterType.RequestBody);
 
             IRestResponse<T> restResponse = _client.Execute<T>(request);
-            ClientResponse<T> magentoResponse = HandleRestResponse<T>(restResponse);
-            return magentoResponse;
+            return HandleRestResponse<T>(restResponse);
         }
 
 
         private IRestResponse<T> RestGet<T>(IRestRequest request) where T : new()
         {
             request.Method = Method.GET;
-            IRestResponse<T> response = _client.Execute<T>(request);
-            return response;
+            return _client.Execute<T>(request);
         }
 
         private IRestResponse<T> RestPost<T>(IRestRequest request) where T : new()
         {
             request.Method = Method.POST;
-            IRestResponse<T> response = _client.Execute<T>(request);
-            return response;
+            return _client.Execute<T>(request);
         }
 
         private IRestResponse<T> RestPut<T>(IRestRequest request) where T : new()
         {
             request.Method = Method.PUT;
-            IRestResponse<T> response = _client.Execute<T>(request);
-            return response;
+            return _client.Execute<T>(request);
         }
 
         private ClientResponse<T> HandleRestResponse<T>(IRestResponse<T> restResponse)
@@ -429,7 +422,7 @@ namespace ObviNo.Connectors45.OroCommerce
             {
                 try
                 {
-                    var mr = DeserializeJsonResponse<T>(magentoResponse.Content);
+                    DeserializeJsonResponse<T>(magentoResponse.Content);
                 }
                 catch (JsonSerializationException jse)
                 {
@@ -443,8 +436,7 @@ namespace ObviNo.Connectors45.OroCommerce
             }
             if (magentoResponse.ResponseError != null)
             {   // There was an error with the request.
-                string sf = "Unknown response from Magento.";
-                throw new Exception(sf);
+                throw new Exception("Unknown response from Magento.");
             }
             return magentoResponse;
         }
@@ -566,7 +558,6 @@ namespace ObviNo.Connectors45.OroCommerce
         #region Customer
         public List<Customer> GetCustomers()
         {
-            string method = $"GetCustomers()";
             List<Customer> retVal = new List<Customer>();
             
             // The store_id >= 0 filter is there so that the search returns customers from every
@@ -594,8 +585,7 @@ namespace ObviNo.Connectors45.OroCommerce
 
             string endpoint = $@"/rest/V1/customers/{id}";
             ClientResponse<Customer> cresp = this.GetData<Customer>(endpoint);
-            Customer customer = DeserializeJsonResponse<Customer>(cresp.Content);
-            return customer;
+            return DeserializeJsonResponse<Customer>(cresp.Content);
         }
 
         public Customer CreateCustomer(string json)
@@ -622,8 +612,6 @@ namespace ObviNo.Connectors45.OroCommerce
         #region Sales Orders
         public void UpdateOrder(int id, string json)
         {
-            string endpoint = GetUrl($@"/orders/{id}");
-
             this.PutData<SalesOrder>($@"/orders/{id}", json);
 
         }
@@ -687,8 +675,7 @@ namespace ObviNo.Connectors45.OroCommerce
             //---------------------------------------------------------------------------------------------------
             string url = GetUrl($"orders?filter[internalStatus]={status}&filter[reviewRequired]=false&page[number]=1&page[size]=10&sort=id");
             TraceWriter.Write($"URL: " + url);
-            List<SalesOrder> recs = GetOrderBatch(url);
-            return recs;
+            return GetOrderBatch(url);
         }
 
         public List<SalesOrder> GetAllOrders()
@@ -697,8 +684,7 @@ namespace ObviNo.Connectors45.OroCommerce
             //---------------------------------------------------------------------------------------------------
             string url = GetUrl("orders?filter[reviewRequired]=false&page[number]=1&page[size]=10&sort=id");
             TraceWriter.Write($"URL: " + url);
-            List<SalesOrder> recs = GetOrderBatch(url);
-            return recs;
+            return GetOrderBatch(url);
         }
 
         public SalesOrder GetOrder(string id)
@@ -726,9 +712,7 @@ namespace ObviNo.Connectors45.OroCommerce
             JObject job = JObject.Parse(ret);
             JToken jtoken = job["data"];
             // An order the store lacks comes back as an errors document, with no data.
-            SalesOrder order = jtoken == null ? null : ParseJsonOrder(jtoken);
-
-            return order;
+            return jtoken == null ? null : ParseJsonOrder(jtoken);
         }
 
         /// <summary>
@@ -777,7 +761,7 @@ namespace ObviNo.Connectors45.OroCommerce
                     retVal.GISupplyCustno = customer.GISupplyCustno;
                     if (customer.Owner.HasValue)
                     {
-                        var user = GetUser(customer.Owner);
+                        GetUser(customer.Owner);
                         retVal.Salesperson = "TBD";
                     }
                 }
