@@ -29,7 +29,7 @@ namespace ObviNo.Connectors45.OroCommerce
         {
             get
             {
-                return new Bitmap(ResourceHelper.GetEmbeddedResource("OroLogoPull.bmp", GetType().Assembly));
+                return new Bitmap(ResourceHelper.GetEmbeddedResource(Constants.PULL_CONNECTOR_ICON, GetType().Assembly));
             }
         }
 
@@ -84,7 +84,6 @@ namespace ObviNo.Connectors45.OroCommerce
             set
             {
                 _currentImportId = value;
-                bool updated = false;
                 // Throws if ConnectorSettings was not set first, because _metaDocument is still
                 // null.
                 foreach (RecordAttributes recordAttributes in _metaDocument[_currentImportId])
@@ -104,8 +103,6 @@ namespace ObviNo.Connectors45.OroCommerce
                                 field.Description = Helper.WordifyString(field.Id);
                             }
                         }
-
-                        IDictionary<string, string> attrs = recordAttributes.Attributes;
 
                         // we don't want to make changes to the same attribute more than once
                         _updateFlag.Add(updateFlagKey, true);
@@ -143,7 +140,7 @@ namespace ObviNo.Connectors45.OroCommerce
 
         public string PrettifiedConnectorName(string language)
         {
-            return "OroCommerce Reader";
+            return Constants.PULL_CONNECTOR_NAME;
         }
 
         #endregion

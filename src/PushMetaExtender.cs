@@ -21,14 +21,14 @@ namespace ObviNo.Connectors45.OroCommerce
 
         public PushMetaExtender()
         {
-            _metaDocument = new MetaDataDocument(ResourceHelper.GetEmbeddedResource("PushMetaDocument.xml", GetType().Assembly));
+            _metaDocument = new MetaDataDocument(ResourceHelper.GetEmbeddedResource(Constants.PUSH_META_DOCUMENT, GetType().Assembly));
         }
 
         public Bitmap ConnectorBitmap
         {
             get
             {
-                return new Bitmap(ResourceHelper.GetEmbeddedResource("OroLogoPush.bmp", GetType().Assembly));
+                return new Bitmap(ResourceHelper.GetEmbeddedResource(Constants.PUSH_CONNECTOR_ICON, GetType().Assembly));
             }
         }
 
@@ -70,7 +70,6 @@ namespace ObviNo.Connectors45.OroCommerce
                 // go update
                 foreach (RecordAttributes recordAttributes in _metaDocument[_currentImportId])
                 {
-                    string updateFlagKey = _currentImportId + "-" + recordAttributes.Id;
                     List<FieldAttributes> allFields = recordAttributes.Fields;
                     foreach (FieldAttributes field in allFields)
                     {
@@ -120,7 +119,7 @@ namespace ObviNo.Connectors45.OroCommerce
 
         public string PrettifiedConnectorName(string language)
         {
-            return "OroCommerce Connector";
+            return Constants.PUSH_CONNECTOR_NAME;
         }
     }
 }

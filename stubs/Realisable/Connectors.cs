@@ -47,7 +47,6 @@ namespace Realisable.Connectors
     {
         public string Id { get; set; }
         public List<FieldAttributes> Fields { get; } = new List<FieldAttributes>();
-        public IDictionary<string, string> Attributes { get; } = new Dictionary<string, string>();
     }
 
     public class SystemImport : IEnumerable<RecordAttributes>
@@ -60,10 +59,6 @@ namespace Realisable.Connectors
             foreach (XmlElement recordElement in dataType.SelectNodes(".//Record[@name]"))
             {
                 var record = new RecordAttributes { Id = recordElement.GetAttribute("name") };
-                foreach (XmlAttribute attribute in recordElement.Attributes)
-                {
-                    record.Attributes[attribute.Name] = attribute.Value;
-                }
                 foreach (XmlElement field in recordElement.SelectNodes("Field[@name]"))
                 {
                     record.Fields.Add(new FieldAttributes { Id = field.GetAttribute("name") });
