@@ -67,7 +67,7 @@ namespace ObviNo.Connectors45.OroCommerce
                     }
                     else if (pi.PropertyType.Name == "String")
                     {
-                        value = (string)val;
+                        value = val;
                     }
                     else
                     {

@@ -164,20 +164,20 @@ namespace ObviNo.Connectors45.OroCommerce
         /// </summary>
         void CreateDetailEntry(ApplicationObject salesInvoice, Transaction transaction)
         {
-            // 1. create record
+            // create record
             ApplicationObject appObj = ApplicationObject.Create();
-            // 2. profile 
+            // profile
             _wrapper.AuditController.OnProcess(_transformId, transaction);
 
             try
             {
-                // 6. track the record.
+                // track the record.
                 _wrapper.AuditController.OnInsert(_transformId, transaction);
 
             }
             catch (Exception ex)
             {
-                // 8. catch any errors, and then determine error handling
+                // catch any errors, and then determine error handling
                 string errInfo = string.Format("Error while processing {0} record.", ENTITY_DETAIL_DESC);
                 _wrapper.LogError(transaction, ex, string.Format("{0}  The detail record will be discarded.", errInfo));
 
