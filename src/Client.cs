@@ -147,7 +147,7 @@ namespace ObviNo.Connectors45.OroCommerce
         {
             TraceWriter.Write("XmlDocumentCustomers()");
             
-            ObviNo.Connectors45.OroCommerce.IManXmlDocument xd = new IManXmlDocument();
+            IManXmlDocument xd = new IManXmlDocument();
             XmlElement elementRecords = xd.NewRecordsElement("Customer");
             xd.AppendChild(elementRecords);
 
@@ -176,7 +176,7 @@ namespace ObviNo.Connectors45.OroCommerce
         {
             TraceWriter.Write("XmlDocumentProducts()");
 
-            ObviNo.Connectors45.OroCommerce.IManXmlDocument xd = new IManXmlDocument();
+            IManXmlDocument xd = new IManXmlDocument();
             XmlElement elementRecords = xd.NewRecordsElement("Product");
             xd.AppendChild(elementRecords);
 
@@ -198,7 +198,7 @@ namespace ObviNo.Connectors45.OroCommerce
 
             List<SalesOrder> orders = GetOrders(readerOptions);
 
-            ObviNo.Connectors45.OroCommerce.IManXmlDocument xd = new IManXmlDocument();
+            IManXmlDocument xd = new IManXmlDocument();
             XmlElement elementRecords = xd.NewRecordsElement("SalesOrder");
             xd.AppendChild(elementRecords);
 
@@ -263,7 +263,7 @@ namespace ObviNo.Connectors45.OroCommerce
             var salesOrderAddressFields = Helper.GetProperties<SalesOrderAddress>();
             var salesOrderItemFields = Helper.GetProperties<SalesOrderItem>();
             
-            ObviNo.Connectors45.OroCommerce.IManXmlDocument xd = new IManXmlDocument();
+            IManXmlDocument xd = new IManXmlDocument();
 
             // MetaData
             XmlElement elementMetaData = xd.NewElement("MetaData", "", "", "", null);
@@ -984,9 +984,9 @@ namespace ObviNo.Connectors45.OroCommerce
         }
         #endregion
         #region Search Criteria
-        private ObviNo.Connectors45.OroCommerce.Entities.SearchCriteria BuildSearchCriteria(ReaderOptions readerOptions)
+        private SearchCriteria BuildSearchCriteria(ReaderOptions readerOptions)
         {
-            ObviNo.Connectors45.OroCommerce.Entities.SearchCriteria retVal = new ObviNo.Connectors45.OroCommerce.Entities.SearchCriteria();
+            SearchCriteria retVal = new SearchCriteria();
             if (readerOptions != null)
             {
                 if (!string.IsNullOrEmpty(readerOptions.OrderStatus))

@@ -18,7 +18,7 @@ namespace ObviNo.Connectors45.OroCommerce
     {
         private readonly XmlDocument _data = new XmlDocument();
         private readonly Stack<ReaderPositionState> _readerState = new Stack<ReaderPositionState>();
-        private ObviNo.Connectors45.OroCommerce.Entities.ReaderOptions _readerOptions;
+        private ReaderOptions _readerOptions;
 
 
         private string _readerOptionOrderId;
@@ -152,7 +152,7 @@ namespace ObviNo.Connectors45.OroCommerce
             // an empty string and throws.
             switch (importId)
             {
-                case ObviNo.Connectors45.OroCommerce.Constants.SALES_ORDER:
+                case Constants.SALES_ORDER:
 
                     TraceWriter.Write($"OpenDataDocument() OrderStatus: [{this._readerOptions.OrderStatus}]");
                     TraceWriter.Write($"OpenDataDocument() Order ID: [{this._readerOptions.OrderId}]");
