@@ -884,12 +884,13 @@ namespace ObviNo.Connectors45.OroCommerce
             TraceWriter.Write($"AddSalesOrderItems(): Sales Order ID [{salesOrderId}]");
             // Line items are fetched in pages of size 10 sorted by id, until a page comes back
             // short of full.
+            const int pageSize = 10;
             List<SalesOrderItem> lines = new List<SalesOrderItem>();
             int page = 0;
             do
             {
                 page++;
-                string url = GetUrl($"orderlineitems?filter[order]={salesOrderId}&page[number]={page}&page[size]=10&sort=id");
+                string url = GetUrl($"orderlineitems?filter[order]={salesOrderId}&page[number]={page}&page[size]={pageSize}&sort=id");
                 string ret = JsonGet(url);
 
                 JObject job = JObject.Parse(ret);
@@ -899,7 +900,7 @@ namespace ObviNo.Connectors45.OroCommerce
                     item.ID = jtoken["id"].ToObject<int>();
                     lines.Add(item);
                 }
-            } while (lines.Count == page * 10);
+            } while (lines.Count == page * pageSize);
             return lines.ToArray();
         }
         #endregion
